@@ -35,10 +35,12 @@ namespace RaltaNix.View
             mobeDeviceTextBlock.Text = App.connectedDeviceModel;
 
             viewModel = new LanguageVM();
+            // The saved language is chosen before the bindings read CurrentLanguage, since
+            // LanguageVM raises no change.
+            viewModel.checkLanguage();
             // Set on the root grid so the language ComboBox bindings to Languages and
             // CurrentLanguage resolve against this view model.
             container.DataContext = viewModel;
-            viewModel.checkLanguage();
             bw = new BackgroundWorker();
             bw.DoWork += worker_DoWork;
             bw.RunWorkerAsync();

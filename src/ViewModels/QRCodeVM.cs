@@ -18,7 +18,7 @@ namespace RaltaNix.ViewModels
             // A missing file means English; a new file starts empty.
             if (!File.Exists(App.languageFilePath))
             {
-                File.Create(App.languageFilePath);
+                File.Create(App.languageFilePath).Close();
                 App.language = "en-US";
             }
             else

@@ -454,9 +454,9 @@ namespace RaltaNix.View_Models
             string deviceType = "Windows(v" + new string(Assembly.GetExecutingAssembly().GetName().Version.ToString()
                 .Reverse().Skip(2).Reverse().ToArray()) + ")";
 
-            // Starts as a default message with status 200, so the catch block can read it even if
-            // the request never completed.
-            HttpResponseMessage response = new HttpResponseMessage();
+            // Starts with a failure status, so the catch block can read it even if the request
+            // never completed and reports the connection as lost.
+            HttpResponseMessage response = new HttpResponseMessage(HttpStatusCode.RequestTimeout);
 
             using (var client = new HttpClient())
             {

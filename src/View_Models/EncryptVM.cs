@@ -477,10 +477,6 @@ namespace RaltaNix.View_Models
                         Properties.Settings.Default.CheckedUsers = "";
                         Properties.Settings.Default.Save();
                     }
-                    foreach (FileModel fileUploaded in UploadedFiles.Where(file => file.IsChecked))
-                    {
-                        fileUploaded.IsChecked = false;
-                    }
                     foreach (UserModel filteredUser in FilteredUsers.Where(user => user.IsChecked))
                     {
                         filteredUser.IsChecked = false;

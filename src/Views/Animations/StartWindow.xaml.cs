@@ -1,7 +1,9 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows.Threading;
 using System.Windows;
 using RaltaNix.View;
+using RaltaNix.Network;
 
 namespace RaltaNix.Views.Animations
 {
@@ -17,6 +19,8 @@ namespace RaltaNix.Views.Animations
         public StartWindow()
         {
             InitializeComponent();
+            // The listener the phone posts to runs once for the whole run, on a background thread.
+            Task.Run(() => MobileDeviceListener.StartServer());
             dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
             dispatcherTimer.Interval = TimeSpan.FromMilliseconds(100);
             dispatcherTimer.Start();
