@@ -19,9 +19,10 @@ namespace RaltaNix.Network
                 listener.Start();
             }
 
-            catch (Exception exp)
+            catch (Exception)
             {
-                exp.StackTrace.ToString();
+                // Without the port no phone can pair, so the reason is passed on to the caller.
+                throw;
             };
 
             while (true)

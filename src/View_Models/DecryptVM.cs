@@ -22,7 +22,7 @@ namespace RaltaNix.View_Models
     /// <summary>
     /// View model for the decrypt view. It keeps the added .yk files and a listing of the decrypt
     /// folder. The file list and the checked paths are saved to user settings as one string each,
-    /// with every path followed by the "test" separator.
+    /// with every path followed by the "|" separator.
     /// </summary>
     class DecryptVM
     {
@@ -89,12 +89,12 @@ namespace RaltaNix.View_Models
             showDecryptedFilesInTDRB();
 
             // Split all file paths in RaltaNixDecrypt setting
-            string[] UploadedFilesArray = Properties.Settings.Default.UploadedFilesDecrypt.Split(new string[] { "test" }, StringSplitOptions.None);
+            string[] UploadedFilesArray = Properties.Settings.Default.UploadedFilesDecrypt.Split(new string[] { "|" }, StringSplitOptions.None);
             // Remove all empty strings from the array
             UploadedFilesArray = UploadedFilesArray.Where(x => !string.IsNullOrEmpty(x)).ToArray();
 
             // Split all file paths in CheckedFilesDecryped setting 
-            string[] CheckedFilesArray = Properties.Settings.Default.CheckedFilesDecryped.Split(new string[] { "test" }, StringSplitOptions.None);
+            string[] CheckedFilesArray = Properties.Settings.Default.CheckedFilesDecryped.Split(new string[] { "|" }, StringSplitOptions.None);
             // Remove all empty strings from the array
             CheckedFilesArray = CheckedFilesArray.Where(x => !string.IsNullOrEmpty(x)).ToArray();
 
@@ -235,8 +235,8 @@ namespace RaltaNix.View_Models
                     CreateFileWatcher(filepath);
 
                     // Saved after each file. For example, adding C:\a.yk and then C:\b.yk makes
-                    // the setting "C:\a.yktestC:\b.yktest".
-                    Properties.Settings.Default.UploadedFilesDecrypt += filepath + "test";
+                    // the setting "C:\a.yk|C:\b.yk|".
+                    Properties.Settings.Default.UploadedFilesDecrypt += filepath + "|";
                     Properties.Settings.Default.Save();
                 }
                 else
@@ -288,13 +288,13 @@ namespace RaltaNix.View_Models
             string allPaths = "";
             foreach (var file in UploadedFiles)
             {
-                allPaths += $"{file.FilePath}test";
+                allPaths += $"{file.FilePath}|";
             }
 
             // Rewrites the whole setting from the remaining entries. The extra trailing separator
             // does no harm, because empty pieces are dropped on load. For example, if only C:\b.yk
-            // remains, the setting becomes "C:\b.yktesttest".
-            Properties.Settings.Default.UploadedFilesDecrypt = allPaths + "test";
+            // remains, the setting becomes "C:\b.yk||".
+            Properties.Settings.Default.UploadedFilesDecrypt = allPaths + "|";
             // Every checked file was just removed, so nothing remains checked.
             Properties.Settings.Default.CheckedFilesDecryped = "";
             Properties.Settings.Default.Save();
@@ -349,7 +349,7 @@ namespace RaltaNix.View_Models
                         UploadedFiles.Add(new FileModel(false, filename));
                         CreateFileWatcher(filename);
 
-                        Properties.Settings.Default.UploadedFilesDecrypt += filename + "test";
+                        Properties.Settings.Default.UploadedFilesDecrypt += filename + "|";
                         Properties.Settings.Default.Save();
                     }
                     else
@@ -405,6 +405,8 @@ namespace RaltaNix.View_Models
 
             // Start the thread
             newWindowThread.Start();
+            // Decrypt shuts down this thread's dispatcher to close the animation, so it must exist first.
+            SpinWait.SpinUntil(() => Dispatcher.FromThread(newWindowThread) != null);
 
             // Only checked entries are sent, in list order.
             List<string> allFilePaths = takeAllFilePaths();
@@ -470,21 +472,21 @@ namespace RaltaNix.View_Models
 
                     formData.Add(new StringContent(deviceType), "type");
 
-                    // Each part's name and file name are the file name without its folder. Two
-                    // files with the same name from different folders therefore give identically
-                    // named parts. The streams are closed when formData is disposed.
-                    foreach (string file in allFilePaths)
-                    {
-                        // Opens up a stream for a file
-                        var fileStream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, useAsync: true);
-                        // Gets content from the file stream
-                        HttpContent fileStreamContent = new StreamContent(fileStream);
-                        // Adds a part that contains the file paths to the form
-                        formData.Add(fileStreamContent, Path.GetFileName(file), Path.GetFileName(file));
-                    }
-
                     try
                     {
+                        // Each part's name and file name are the file name without its folder. Two
+                        // files with the same name from different folders therefore give identically
+                        // named parts. The streams are closed when formData is disposed.
+                        foreach (string file in allFilePaths)
+                        {
+                            // Opens up a stream for a file
+                            var fileStream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, useAsync: true);
+                            // Gets content from the file stream
+                            HttpContent fileStreamContent = new StreamContent(fileStream);
+                            // Adds a part that contains the file paths to the form
+                            formData.Add(fileStreamContent, Path.GetFileName(file), Path.GetFileName(file));
+                        }
+
                         formData.Headers.Remove("Content-Type");
                         // Added without validation so the header carries the unquoted boundary
                         // exactly as written.
@@ -613,7 +615,7 @@ namespace RaltaNix.View_Models
                     if (!file.IsChecked)
                     {
                         file.IsChecked = true;
-                        Properties.Settings.Default.CheckedFilesDecryped += file.FilePath + "test";
+                        Properties.Settings.Default.CheckedFilesDecryped += file.FilePath + "|";
                         Properties.Settings.Default.Save();
                     }
                 }
@@ -627,7 +629,7 @@ namespace RaltaNix.View_Models
                         file.IsChecked = false;
 
                         // Split all file paths in CheckedFilesDecryped setting 
-                        string[] CheckedFilesArray = Properties.Settings.Default.CheckedFilesDecryped.Split(new string[] { "test" }, StringSplitOptions.None);
+                        string[] CheckedFilesArray = Properties.Settings.Default.CheckedFilesDecryped.Split(new string[] { "|" }, StringSplitOptions.None);
                         // Remove all empty strings from the array
                         CheckedFilesArray = CheckedFilesArray.Where(x => !string.IsNullOrEmpty(x)).ToArray();
 
@@ -636,11 +638,11 @@ namespace RaltaNix.View_Models
                         {
                             if (file.FilePath != filepath)
                             {
-                                allPaths += $"{filepath}test";
+                                allPaths += $"{filepath}|";
                             }
                         }
 
-                        Properties.Settings.Default.CheckedFilesDecryped = allPaths + "test";
+                        Properties.Settings.Default.CheckedFilesDecryped = allPaths + "|";
                         Properties.Settings.Default.Save();
                     }
                 }
@@ -673,17 +675,19 @@ namespace RaltaNix.View_Models
 
                     for (int j = 0; j < listSplit.Length; j++)
                     {
-                        if (j == listSplit.Length - 2)
+                        // A name without a dot takes the counter at its end.
+                        if (j == Math.Max(listSplit.Length - 2, 0))
                         {
                             // Check if the file has name(1) pattern. If it has, remove the (1) and add the count to it.
-                            if (listSplit[j][listSplit[j].Length - 1].Equals(')') && listSplit[j].Length > 3)
+                            if (listSplit[j].Length > 3 && listSplit[j][listSplit[j].Length - 1].Equals(')'))
                             {
-                                fileNamewCount += listSplit[j].Substring(0, listSplit[j].Length - 3) + "(" + count + ").";
+                                fileNamewCount += listSplit[j].Substring(0, listSplit[j].Length - 3) + "(" + count + ")";
                             }
                             else
                             {
-                                fileNamewCount += listSplit[j] + "(" + count + ").";
+                                fileNamewCount += listSplit[j] + "(" + count + ")";
                             }
+                            fileNamewCount += j < listSplit.Length - 1 ? "." : "";
                         }
                         else if (j == listSplit.Length - 1)
                         {
@@ -740,12 +744,12 @@ namespace RaltaNix.View_Models
             {
                 // The path is appended without checking for duplicates; the removal branch drops
                 // every copy of it.
-                Properties.Settings.Default.CheckedFilesDecryped += file.FilePath + "test";
+                Properties.Settings.Default.CheckedFilesDecryped += file.FilePath + "|";
             }
             else if (!file.IsChecked)
             {
                 // Split all file paths in CheckedFilesDecryped setting 
-                string[] CheckedFilesArray = Properties.Settings.Default.CheckedFilesDecryped.Split(new string[] { "test" }, StringSplitOptions.None);
+                string[] CheckedFilesArray = Properties.Settings.Default.CheckedFilesDecryped.Split(new string[] { "|" }, StringSplitOptions.None);
                 // Remove all empty strings from the array
                 CheckedFilesArray = CheckedFilesArray.Where(x => !string.IsNullOrEmpty(x)).ToArray();
 
@@ -754,11 +758,11 @@ namespace RaltaNix.View_Models
                 {
                     if (file.FilePath != filepath)
                     {
-                        allPaths += $"{filepath}test";
+                        allPaths += $"{filepath}|";
                     }
                 }
 
-                Properties.Settings.Default.CheckedFilesDecryped = allPaths + "test";
+                Properties.Settings.Default.CheckedFilesDecryped = allPaths + "|";
             }
             // Saved on both branches.
             Properties.Settings.Default.Save();

@@ -129,9 +129,9 @@ namespace RaltaNix.View_Models
             showEncryptedFilesInTDRB();
             App.associateChange.PropertyChanged += associateChange_PropertyChanged;
 
-            string[] uploadedFiles = Settings.Default.UploadedFilesEncrypt.Split(new string[] { "test" }, StringSplitOptions.None);
+            string[] uploadedFiles = Settings.Default.UploadedFilesEncrypt.Split(new string[] { "|" }, StringSplitOptions.None);
             uploadedFiles = uploadedFiles.Where(x => !string.IsNullOrEmpty(x)).ToArray();
-            string[] checkedFiles = Settings.Default.CheckedFilesEncrypted.Split(new string[] { "test" }, StringSplitOptions.None);
+            string[] checkedFiles = Settings.Default.CheckedFilesEncrypted.Split(new string[] { "|" }, StringSplitOptions.None);
             checkedFiles = checkedFiles.Where(x => !string.IsNullOrEmpty(x)).ToArray();
 
             foreach (string selectedFile in uploadedFiles)
@@ -220,21 +220,21 @@ namespace RaltaNix.View_Models
 
             if(mainListUser.IsChecked)
             {
-                Properties.Settings.Default.CheckedUsers += "test" + mainListUser.Email + "test";
+                Properties.Settings.Default.CheckedUsers += "|" + mainListUser.Email + "|";
             }
             else if(!mainListUser.IsChecked)
             {
-                var newCheckedUsers = "test";
-                string[] checkedUsers = Settings.Default.CheckedUsers.Split(new string[] { "test" }, StringSplitOptions.None);
+                var newCheckedUsers = "|";
+                string[] checkedUsers = Settings.Default.CheckedUsers.Split(new string[] { "|" }, StringSplitOptions.None);
                 checkedUsers = checkedUsers.Where(x => !string.IsNullOrEmpty(x)).ToArray();
                 foreach(string str in checkedUsers)
                 {
                     if(mainListUser.Email != str)
                     {
-                        newCheckedUsers += "test" + str + "test";
+                        newCheckedUsers += "|" + str + "|";
                     }
                 }
-                Properties.Settings.Default.CheckedUsers = newCheckedUsers + "test";
+                Properties.Settings.Default.CheckedUsers = newCheckedUsers + "|";
             }
             Properties.Settings.Default.Save();
         }
@@ -246,21 +246,21 @@ namespace RaltaNix.View_Models
 
             if (subListUser.IsChecked)
             {
-                Properties.Settings.Default.CheckedUsers += "test" + subListUser.Email + "test";
+                Properties.Settings.Default.CheckedUsers += "|" + subListUser.Email + "|";
             }
             else if (!subListUser.IsChecked)
             {
-                var newCheckedUsers = "test";
-                string[] checkedUsers = Settings.Default.CheckedUsers.Split(new string[] { "test" }, StringSplitOptions.None);
+                var newCheckedUsers = "|";
+                string[] checkedUsers = Settings.Default.CheckedUsers.Split(new string[] { "|" }, StringSplitOptions.None);
                 checkedUsers = checkedUsers.Where(x => !string.IsNullOrEmpty(x)).ToArray();
                 foreach (string str in checkedUsers)
                 {
                     if (subListUser.Email != str)
                     {
-                        newCheckedUsers += "test" + str + "test";
+                        newCheckedUsers += "|" + str + "|";
                     }
                 }
-                Properties.Settings.Default.CheckedUsers = newCheckedUsers + "test";
+                Properties.Settings.Default.CheckedUsers = newCheckedUsers + "|";
             }
             Properties.Settings.Default.Save();
         }
@@ -277,21 +277,21 @@ namespace RaltaNix.View_Models
 
             if (file.IsChecked)
             {
-                Properties.Settings.Default.CheckedFilesEncrypted += file.FilePath + "test";
+                Properties.Settings.Default.CheckedFilesEncrypted += file.FilePath + "|";
             }
             else if (!file.IsChecked)
             {
                 var newCheckedFiles = "";
-                string[] checkedFiles = Settings.Default.CheckedFilesEncrypted.Split(new string[] { "test" }, StringSplitOptions.None);
+                string[] checkedFiles = Settings.Default.CheckedFilesEncrypted.Split(new string[] { "|" }, StringSplitOptions.None);
                 checkedFiles = checkedFiles.Where(x => !string.IsNullOrEmpty(x)).ToArray();
                 foreach (string str in checkedFiles)
                 {
                     if (file.FilePath != str)
                     {
-                        newCheckedFiles += str + "test";
+                        newCheckedFiles += str + "|";
                     }
                 }
-                Properties.Settings.Default.CheckedFilesEncrypted = newCheckedFiles + "test";
+                Properties.Settings.Default.CheckedFilesEncrypted = newCheckedFiles + "|";
             }
             Properties.Settings.Default.Save();
         }
@@ -333,7 +333,7 @@ namespace RaltaNix.View_Models
                     {
                         UploadedFiles.Add(new FileModel(false, selectedFile));
                         CreateFileWatcher(selectedFile);
-                        Settings.Default.UploadedFilesEncrypt += selectedFile + "test";
+                        Settings.Default.UploadedFilesEncrypt += selectedFile + "|";
                         Settings.Default.Save();
                     }
                     else
@@ -362,7 +362,7 @@ namespace RaltaNix.View_Models
                 foreach (FileModel selectedFile in UploadedFiles)
                 {
                     selectedFile.IsChecked = true;
-                    Properties.Settings.Default.CheckedFilesEncrypted += selectedFile.FilePath + "test";
+                    Properties.Settings.Default.CheckedFilesEncrypted += selectedFile.FilePath + "|";
                     Properties.Settings.Default.Save();
                 }
             }
@@ -371,17 +371,17 @@ namespace RaltaNix.View_Models
                 foreach (FileModel selectedFile in UploadedFiles)
                 {
                     selectedFile.IsChecked = false;
-                    string[] checkedFiles = Settings.Default.CheckedFilesEncrypted.Split(new string[] { "test" }, StringSplitOptions.None);
+                    string[] checkedFiles = Settings.Default.CheckedFilesEncrypted.Split(new string[] { "|" }, StringSplitOptions.None);
                     checkedFiles = checkedFiles.Where(x => !string.IsNullOrEmpty(x)).ToArray();
                     var newCheckedFiles = "";
                     foreach (string str in checkedFiles)
                     {
                         if (selectedFile.FilePath != str)
                         {
-                            newCheckedFiles += str + "test";
+                            newCheckedFiles += str + "|";
                         }
                     }
-                    Properties.Settings.Default.CheckedFilesEncrypted = newCheckedFiles + "test";
+                    Properties.Settings.Default.CheckedFilesEncrypted = newCheckedFiles + "|";
                     Properties.Settings.Default.Save();
                 }
             }
@@ -394,9 +394,9 @@ namespace RaltaNix.View_Models
             var newUploadedNotEncryptedFiles = "";
             foreach(FileModel file in UploadedFiles)
             {
-                newUploadedNotEncryptedFiles += file.FilePath + "test";
+                newUploadedNotEncryptedFiles += file.FilePath + "|";
             }
-            Properties.Settings.Default.UploadedFilesEncrypt = newUploadedNotEncryptedFiles + "test";
+            Properties.Settings.Default.UploadedFilesEncrypt = newUploadedNotEncryptedFiles + "|";
             Properties.Settings.Default.CheckedFilesEncrypted = "";
             Properties.Settings.Default.Save();
         }
@@ -408,6 +408,8 @@ namespace RaltaNix.View_Models
             newWindowThread.SetApartmentState(ApartmentState.STA);
             newWindowThread.IsBackground = true;
             newWindowThread.Start();
+            // Encrypt shuts down this thread's dispatcher to close the animation, so it must exist first.
+            SpinWait.SpinUntil(() => Dispatcher.FromThread(newWindowThread) != null);
 
             string selectedString = takeSelectedUsers();
 
@@ -440,15 +442,15 @@ namespace RaltaNix.View_Models
                 formData.Add(stringContentEmails, name:"emails");
                 formData.Add(new StringContent(deviceOS), "type");
 
-                foreach (string selectedFileFullPath in allFilePaths)
-                {
-                    isInDirectory(selectedFileFullPath + ".yk", 1);
-                    var stream1 = new FileStream(selectedFileFullPath, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, true);
-                    HttpContent content2 = new StreamContent(stream1);
-                    formData.Add(content2, Path.GetFileName(newFullPath.Substring(0, newFullPath.Length - 3)), Path.GetFileName(newFullPath.Substring(0, newFullPath.Length - 3)));
-                }
                 try
                 {
+                    foreach (string selectedFileFullPath in allFilePaths)
+                    {
+                        isInDirectory(selectedFileFullPath + ".yk", 1);
+                        var stream1 = new FileStream(selectedFileFullPath, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, true);
+                        HttpContent content2 = new StreamContent(stream1);
+                        formData.Add(content2, Path.GetFileName(newFullPath.Substring(0, newFullPath.Length - 3)), Path.GetFileName(newFullPath.Substring(0, newFullPath.Length - 3)));
+                    }
 
                     formData.Headers.Remove("Content-Type");
                     formData.Headers.TryAddWithoutValidation("Content-Type", String.Format("multipart/form-data; boundary={0}", boundary.Value));
@@ -528,9 +530,10 @@ namespace RaltaNix.View_Models
                     string fileNameRename = "";
                     for(int j = 0; j < fileNameSplit.Length; j++)
                     {
-                        if(j == fileNameSplit.Length - 3)
+                        // A name without an extension ("name.yk") takes the counter on its first part.
+                        if(j == Math.Max(fileNameSplit.Length - 3, 0))
                         {
-                            if(fileNameSplit[j][fileNameSplit[j].Length-1].Equals(')') && fileNameSplit[j].Length > 3)
+                            if(fileNameSplit[j].Length > 3 && fileNameSplit[j][fileNameSplit[j].Length-1].Equals(')'))
                             {
                                 fileNameRename += fileNameSplit[j].Substring(0, fileNameSplit[j].Length - 3) + "(" + count.ToString() + ").";
                             }
@@ -583,7 +586,7 @@ namespace RaltaNix.View_Models
                 {
                     UploadedFiles.Add(new FileModel(false, selectedFile));
                     CreateFileWatcher(selectedFile);
-                    Settings.Default.UploadedFilesEncrypt += selectedFile + "test";
+                    Settings.Default.UploadedFilesEncrypt += selectedFile + "|";
                     Settings.Default.Save();
                 }
                 else
@@ -614,7 +617,7 @@ namespace RaltaNix.View_Models
                         user.IsChecked = true;
                         var sideUser = FilteredUsers.Where(u => u.userID == user.userID).FirstOrDefault();
                         sideUser.IsChecked = true;
-                        Properties.Settings.Default.CheckedUsers += "test" + user.Email + "test";
+                        Properties.Settings.Default.CheckedUsers += "|" + user.Email + "|";
                         Properties.Settings.Default.Save();
                     }
                 }
@@ -628,17 +631,17 @@ namespace RaltaNix.View_Models
                         user.IsChecked = false;
                         var sideUser = FilteredUsers.Where(u => u.userID == user.userID).FirstOrDefault();
                         sideUser.IsChecked = false;
-                        string[] checkedUsers = Settings.Default.CheckedUsers.Split(new string[] { "test" }, StringSplitOptions.None);
+                        string[] checkedUsers = Settings.Default.CheckedUsers.Split(new string[] { "|" }, StringSplitOptions.None);
                         checkedUsers = checkedUsers.Where(x => !string.IsNullOrEmpty(x)).ToArray();
-                        var newCheckedUsers = "test";
+                        var newCheckedUsers = "|";
                         foreach (string str in checkedUsers)
                         {
                             if (user.Email != str)
                             {
-                                newCheckedUsers += "test" + str + "test";
+                                newCheckedUsers += "|" + str + "|";
                             }
                         }
-                        Properties.Settings.Default.CheckedUsers = newCheckedUsers + "test";
+                        Properties.Settings.Default.CheckedUsers = newCheckedUsers + "|";
                     }
                 }
             }
@@ -678,7 +681,7 @@ namespace RaltaNix.View_Models
                 }
                 Properties.Settings.Default.oneTest = true;
                 Properties.Settings.Default.Save();
-                string[] checkedUsers = Settings.Default.CheckedUsers.Split(new string[] { "test" }, StringSplitOptions.None);
+                string[] checkedUsers = Settings.Default.CheckedUsers.Split(new string[] { "|" }, StringSplitOptions.None);
                 checkedUsers = checkedUsers.Where(x => !string.IsNullOrEmpty(x)).ToArray();
                 foreach (string selectedUser in checkedUsers)
                 {

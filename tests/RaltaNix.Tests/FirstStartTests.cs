@@ -32,6 +32,8 @@ namespace RaltaNix.Tests
             Assert.True(Directory.Exists(App.DecryptFolder));
             Assert.True(File.Exists(App.languageFilePath));
             Assert.Equal("en-US", App.language);
+            // MainWindow writes the chosen language to the same file on close.
+            File.WriteAllText(App.languageFilePath, "it-IT");
         }
 
         [Fact]

@@ -109,5 +109,12 @@ namespace RaltaNix.Tests
             Assert.Contains("JsonReaderException", (string)exception["ClassName"]);
             Assert.False(App.connectionEstablished);
         }
+
+        [Fact]
+        public async Task ListenerThatCannotBindPortReportsWhy()
+        {
+            // The fixture's listener already holds port 8888.
+            await Assert.ThrowsAsync<HttpListenerException>(() => MobileDeviceListener.StartServer());
+        }
     }
 }
