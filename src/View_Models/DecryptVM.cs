@@ -655,11 +655,8 @@ namespace RaltaNix.View_Models
         /// clash it calls itself again with count + 1 until the name is free; the result is left in
         /// newFullPath, in filePath's folder.
         /// </summary>
-        public void isInDirectory(string filePath, int count2)
+        public void isInDirectory(string filePath, int count)
         {
-            // Start counting from the given count
-            int count = count2;
-
             bool file_exist = false;
 
             newFullPath = filePath;
@@ -707,7 +704,7 @@ namespace RaltaNix.View_Models
             }
             if (file_exist)
             {
-                isInDirectory(newFullPath, count = count + 1);
+                isInDirectory(newFullPath, count + 1);
             }
         }
 

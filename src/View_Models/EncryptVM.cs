@@ -318,15 +318,15 @@ namespace RaltaNix.View_Models
         }
         private void chooseFiles()
         {
-            OpenFileDialog openFileDialog1 = new OpenFileDialog();
-            openFileDialog1.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            openFileDialog1.Filter = "All files|*.*";
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            openFileDialog.Filter = "All files|*.*";
             bool isShowingMessageFlag = false;
-            openFileDialog1.Multiselect = true;
+            openFileDialog.Multiselect = true;
 
-            if (openFileDialog1.ShowDialog() == true)
+            if (openFileDialog.ShowDialog() == true)
             {
-                foreach (String selectedFile in openFileDialog1.FileNames)
+                foreach (String selectedFile in openFileDialog.FileNames)
                 {
 
                     if (!containsFile(selectedFile) && !Path.GetExtension(selectedFile).Equals(".yk"))
@@ -447,9 +447,9 @@ namespace RaltaNix.View_Models
                     foreach (string selectedFileFullPath in allFilePaths)
                     {
                         isInDirectory(selectedFileFullPath + ".yk", 1);
-                        var stream1 = new FileStream(selectedFileFullPath, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, true);
-                        HttpContent content2 = new StreamContent(stream1);
-                        formData.Add(content2, Path.GetFileName(newFullPath.Substring(0, newFullPath.Length - 3)), Path.GetFileName(newFullPath.Substring(0, newFullPath.Length - 3)));
+                        var fileStream = new FileStream(selectedFileFullPath, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, true);
+                        HttpContent fileStreamContent = new StreamContent(fileStream);
+                        formData.Add(fileStreamContent, Path.GetFileName(newFullPath.Substring(0, newFullPath.Length - 3)), Path.GetFileName(newFullPath.Substring(0, newFullPath.Length - 3)));
                     }
 
                     formData.Headers.Remove("Content-Type");
@@ -493,7 +493,7 @@ namespace RaltaNix.View_Models
                     Dispatcher.FromThread(newWindowThread).InvokeShutdown();
                     return;
                 }
-                catch (Exception e2)
+                catch (Exception)
                 {
                     if (Directory.Exists(App.TDRBFolderPath + "\\" + randomZipName))
                     {
@@ -517,9 +517,8 @@ namespace RaltaNix.View_Models
             }
         }
         
-        public void isInDirectory(string filePath, int count2)
+        public void isInDirectory(string filePath, int count)
         {
-            int count = count2;
             bool moveToCopy = false;
             newFullPath = filePath;
             for (int i = 0; i < Directory.GetFiles(App.EncryptFolder).Length; i++)
@@ -560,7 +559,7 @@ namespace RaltaNix.View_Models
                 }
             }
             if (moveToCopy){
-                isInDirectory(newFullPath, count=count+1);
+                isInDirectory(newFullPath, count + 1);
             }
         }
         private string takeSelectedUsers()
