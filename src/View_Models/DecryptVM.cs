@@ -62,10 +62,9 @@ namespace RaltaNix.View_Models
         /// </summary>
         private ICommand _decryptFilesCommand;
         /// <summary>
-        /// Despite the property's name, this is enabled only when the list holds at least one
-        /// checked file.
+        /// Enabled only when the list holds at least one checked file.
         /// </summary>
-        public ICommand DecryptFilesCommand => _decryptFilesCommand ?? (_decryptFilesCommand = new CommandHandler(() => decryptFiles(), () => IsFileListViewEmptyOrNoFilesSelected));
+        public ICommand DecryptFilesCommand => _decryptFilesCommand ?? (_decryptFilesCommand = new CommandHandler(() => decryptFiles(), () => canExecuteDecryptCommand));
 
         /// <summary>
         /// Select all the files that in the ListView
@@ -224,7 +223,7 @@ namespace RaltaNix.View_Models
         {
             // Any rejected path sets this to false, so the message appears once however many paths
             // were rejected.
-            bool found = true;
+            bool allAdded = true;
             foreach (string filepath in filePaths)
             {
                 // The extension must be exactly ".yk"; the comparison is case-sensitive, so ".YK"
@@ -241,11 +240,11 @@ namespace RaltaNix.View_Models
                 }
                 else
                 {
-                    found = false;
+                    allAdded = false;
                 }
             }
 
-            if (!found)
+            if (!allAdded)
             {
                 // Any language other than "en-US" gets the Italian text.
                 if (App.language == "en-US")
@@ -334,9 +333,7 @@ namespace RaltaNix.View_Models
             openFileDialog.Filter = "RaltaNix files (*.yk) | *.yk";
             openFileDialog.InitialDirectory = App.EncryptFolder;
             openFileDialog.Multiselect = true;
-            // Here `found` means a duplicate was seen, the opposite sense of the same name in
-            // addDroppedFilesToListView.
-            bool found = false;
+            bool duplicateFound = false;
 
             if (openFileDialog.ShowDialog() == true)
             {
@@ -354,11 +351,11 @@ namespace RaltaNix.View_Models
                     }
                     else
                     {
-                        found = true;
+                        duplicateFound = true;
                     }
                 }
 
-                if (found)
+                if (duplicateFound)
                 {
                     if (App.language == "en-US")
                     {
@@ -375,7 +372,7 @@ namespace RaltaNix.View_Models
         /// <summary>
         /// This property chechs if the ListView is empty or if there is any file/s selected.
         /// </summary>
-        private bool IsFileListViewEmptyOrNoFilesSelected
+        private bool canExecuteDecryptCommand
         {
             get
             {
@@ -657,7 +654,7 @@ namespace RaltaNix.View_Models
         /// </summary>
         public void isInDirectory(string filePath, int count)
         {
-            bool file_exist = false;
+            bool fileExists = false;
 
             newFullPath = filePath;
 
@@ -698,11 +695,11 @@ namespace RaltaNix.View_Models
 
                     // Set the new path with the right name
                     newFullPath = Path.Combine(Path.GetDirectoryName(filePath), fileNamewCount);
-                    file_exist = true;
+                    fileExists = true;
                     break;
                 }
             }
-            if (file_exist)
+            if (fileExists)
             {
                 isInDirectory(newFullPath, count + 1);
             }

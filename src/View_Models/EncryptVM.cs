@@ -49,7 +49,7 @@ namespace RaltaNix.View_Models
             }
         }
 
-        private bool isFileListViewEmptyOrNotSelectedUser
+        private bool canExecuteEncryptCommand
         {
             get
             {
@@ -103,7 +103,7 @@ namespace RaltaNix.View_Models
         {
             get
             {
-                return _encryptFilesCommand ?? (_encryptFilesCommand = new CommandHandler(() => encryptFiles(), () => isFileListViewEmptyOrNotSelectedUser));
+                return _encryptFilesCommand ?? (_encryptFilesCommand = new CommandHandler(() => encryptFiles(), () => canExecuteEncryptCommand));
             }
         }
 
@@ -428,8 +428,8 @@ namespace RaltaNix.View_Models
         {
             HttpContent stringContentEmails = new StringContent(paramString);
 
-            var sWindows = Assembly.GetExecutingAssembly().GetName().Version.ToString().Reverse().Skip(2).Reverse();
-            var deviceOS = "Windows(v" + string.Concat(sWindows) + ")";
+            var version = Assembly.GetExecutingAssembly().GetName().Version.ToString().Reverse().Skip(2).Reverse();
+            var deviceOS = "Windows(v" + string.Concat(version) + ")";
 
             var randomZipName = Guid.NewGuid().ToString();
 
@@ -519,7 +519,7 @@ namespace RaltaNix.View_Models
         
         public void isInDirectory(string filePath, int count)
         {
-            bool moveToCopy = false;
+            bool fileExists = false;
             newFullPath = filePath;
             for (int i = 0; i < Directory.GetFiles(App.EncryptFolder).Length; i++)
             {
@@ -554,11 +554,11 @@ namespace RaltaNix.View_Models
                     }
                     
                     newFullPath = Path.Combine(Path.GetDirectoryName(filePath), fileNameRename);
-                    moveToCopy = true;
+                    fileExists = true;
                     break;
                 }
             }
-            if (moveToCopy){
+            if (fileExists){
                 isInDirectory(newFullPath, count + 1);
             }
         }
@@ -696,11 +696,11 @@ namespace RaltaNix.View_Models
 
         public void filterUsers(string filterText)
         {
-            List<UserModel> assosiates = FilteredUsers.Where(x => isFilteredAssosiate(x, filterText.ToLower())).ToList();
+            List<UserModel> associates = FilteredUsers.Where(x => isFilteredAssociate(x, filterText.ToLower())).ToList();
             AssociatedUsers.Clear();
-            assosiates.ForEach(u => AssociatedUsers.Add((UserModel) u.Clone()));
+            associates.ForEach(u => AssociatedUsers.Add((UserModel) u.Clone()));
         }
-        public bool isFilteredAssosiate(UserModel userModel,string filterText)
+        public bool isFilteredAssociate(UserModel userModel,string filterText)
         {
             if(userModel.Email.ToLower().Contains(filterText) || userModel.FirstName.ToLower().Contains(filterText) || userModel.LastName.ToLower().Contains(filterText) || userModel.PhoneNumber.Contains(filterText))
             {
