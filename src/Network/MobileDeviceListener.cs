@@ -23,7 +23,7 @@ namespace RaltaNix.Network
             {
                 // Without the port no phone can pair, so the reason is passed on to the caller.
                 throw;
-            };
+            }
 
             while (true)
             {
@@ -94,12 +94,11 @@ namespace RaltaNix.Network
                             response.StatusCode = 404;
                         }
                     }
-                    catch (Exception exp)
+                    catch (Exception exception)
                     {
                         response.StatusCode = 500;
                         response.ContentType = "application/json";
 
-                        var exception = exp;
                         var exceptionError = Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(exception));
                         response.ContentLength64 = exceptionError.Length;
                         response

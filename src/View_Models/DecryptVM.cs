@@ -435,8 +435,7 @@ namespace RaltaNix.View_Models
                 filePathsList.Add(file.FilePath);
             }
 
-            List<string> allFilePaths = filePathsList;
-            return allFilePaths;
+            return filePathsList;
         }
 
         /// <summary>
@@ -711,7 +710,6 @@ namespace RaltaNix.View_Models
         /// <param name="filePath">The file that's wants to be previewd</param>
         public void previewFile(string filePath)
         {
-            Process p = new Process();
             ProcessStartInfo info = new ProcessStartInfo(filePath);
             info.Arguments = Path.GetFileName(filePath);
             // Shell execution with the "OPEN" verb starts the program registered for the file

@@ -420,7 +420,7 @@ namespace RaltaNix.View_Models
 
         private void ThreadStartingPoint()
         {
-            animation = new RaltaNix.Views.Animations.EncryptingAnimationWindow();
+            animation = new EncryptingAnimationWindow();
             animation.ShowDialog();
             animation.Focus();
         }
@@ -711,7 +711,6 @@ namespace RaltaNix.View_Models
 
         public void previewFile(string filePath)
         {
-            var p = new System.Diagnostics.Process();
             var startInfo = new System.Diagnostics.ProcessStartInfo(filePath);
             startInfo.Arguments = Path.GetFileName(filePath);
             startInfo.UseShellExecute = true;
