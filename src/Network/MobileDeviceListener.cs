@@ -46,9 +46,9 @@ namespace RaltaNix.Network
                                 request = body.ReadToEnd();
                             }
 
-                            var response_data = (dynamic)JObject.Parse(request);
-                            App.mobileDeviceIP = response_data.ip;
-                            App.connectedDeviceModel = response_data.mobileDeviceName;
+                            var requestData = (dynamic)JObject.Parse(request);
+                            App.mobileDeviceIP = requestData.ip;
+                            App.connectedDeviceModel = requestData.mobileDeviceName;
                             App.connectionEstablished = true;
                             response.StatusCode = 200;
                             isValidPath = true;
@@ -66,8 +66,8 @@ namespace RaltaNix.Network
                                 request = body.ReadToEnd();
                             }
 
-                            var response_data = (dynamic)JObject.Parse(request);
-                            string fileName = response_data.fileName;
+                            var requestData = (dynamic)JObject.Parse(request);
+                            string fileName = requestData.fileName;
                             response.StatusCode = 200;
                             isValidPath = true;
                         }
