@@ -32,7 +32,7 @@ namespace RaltaNix.View
         public MainWindow()
         {
             InitializeComponent();
-            mobeDeviceTextBlock.Text = App.connectedDeviceModel;
+            mobileDeviceTextBlock.Text = App.connectedDeviceModel;
 
             viewModel = new LanguageVM();
             // The saved language is chosen before the bindings read CurrentLanguage, since
