@@ -31,7 +31,7 @@ namespace RaltaNix.Views.Animations
             // Adds Maximum/10 = 10 per 100 ms tick, so 100 is reached after 10 ticks, about one
             // second.
             startProgressBar.Value = startProgressBar.Value + startProgressBar.Maximum / 10;
-            if (startProgressBar.Value == 100)
+            if (startProgressBar.Value == startProgressBar.Maximum)
             {
                 // Stopped first so the pairing window opens only once.
                 dispatcherTimer.Stop();
