@@ -9,10 +9,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using RaltaNix.ViewModels;
 using MessageBox = System.Windows.MessageBox;
-using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using RestSharp;
 using RaltaNix.Properties;
-using TextBox = System.Windows.Controls.TextBox;
 using Color = System.Windows.Media.Color;
 
 namespace RaltaNix.View

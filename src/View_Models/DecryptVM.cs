@@ -12,7 +12,6 @@ using RaltaNix.Views.Animations;
 using Microsoft.Win32;
 using System.Collections.ObjectModel;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.IO.Compression;
 using System.Threading;
 using System.Net;

@@ -1,4 +1,3 @@
-using Gma.QrCodeNet.Encoding;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using RestSharp;
@@ -10,17 +9,14 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using RaltaNix.Models;
 using RaltaNix.Properties;
-using RaltaNix.Views;
 using RaltaNix.Views.Animations;
 
 namespace RaltaNix.View_Models
