@@ -86,7 +86,7 @@ namespace RaltaNix.View_Models
             // Display the decrypted files in the TDRB folder in the ListView
             showDecryptedFilesInTDRB();
 
-            // Split all file paths in RaltaNixDecrypt setting
+            // Split all file paths in UploadedFilesDecrypt setting
             string[] UploadedFilesArray = Properties.Settings.Default.UploadedFilesDecrypt.Split(new string[] { "|" }, StringSplitOptions.None);
             // Remove all empty strings from the array
             UploadedFilesArray = UploadedFilesArray.Where(x => !string.IsNullOrEmpty(x)).ToArray();
