@@ -14,16 +14,8 @@ namespace RaltaNix.Network
             var listener = new HttpListener();
             listener.Prefixes.Add("http://*:8888/");
 
-            try
-            {
-                listener.Start();
-            }
-
-            catch (Exception)
-            {
-                // Without the port no phone can pair, so the reason is passed on to the caller.
-                throw;
-            }
+            // Without the port no phone can pair, so a failure is left to reach the caller.
+            listener.Start();
 
             while (true)
             {
